@@ -1,0 +1,5 @@
+namespace GALREVAN.BaseContact.Business.ResPartners;
+
+public interface IResPartnerService
+{
+}

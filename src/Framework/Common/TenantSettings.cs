@@ -1,0 +1,6 @@
+namespace GALREVAN.Framework.Common;
+
+public class TenantSettings
+{
+    public Guid ApplicationId { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace GALREVAN.Identity.Common;
+
+public interface IIdentityEmail
+{
+}
+
+public class IdentityEmail : IIdentityEmail
+{
+}

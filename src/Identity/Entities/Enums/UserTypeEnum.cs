@@ -1,0 +1,6 @@
+namespace GALREVAN.Identity.Entities.Enums;
+
+public enum UserTypeEnum
+{
+    Reader
+}

@@ -1,0 +1,5 @@
+namespace GALREVAN.Identity.Models.UserModels.UserInfo;
+
+public class UserProfile2
+{
+}

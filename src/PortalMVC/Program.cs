@@ -1,0 +1,30 @@
+using GALREVAN.BaseCategory.Business;
+using GALREVAN.Framework.Common;
+using GALREVAN.Framework.MvcModules;
+using GALREVAN.Identity.Authentication;
+using GALREVAN.Identity.Business;
+using GALREVAN.Identity.Common;
+using GALREVAN.PortalMng.Business;
+using GALREVAN.Stubs;
+using Microsoft.AspNetCore.Authentication.Cookies;
+using Weikio.PluginFramework.Abstractions;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Services.AddSingleton(builder.Configuration.GetSection("TenantSettings").Get<TenantSettings>());
+builder.Services.AddSingleton<IPortalSettingService, PortalSettingService>();
+builder.Services.AddSingleton<IBaseCategoryService, BaseCategoryService>();
+builder.Services.AddSingleton<UserService>();
+builder.Services.AddSingleton<IUserService>(x => x.GetRequiredService<UserService>());
+builder.Services.AddScoped<ISignInManager, SignInManager>();
+builder.Services.AddSingleton<IIdentityEmail, IdentityEmail>();
+builder.Services.AddSingleton<IPluginCatalog, PluginCatalog>();
+builder.Services.AddHttpContextAccessor();
+builder.Services.AddHttpClient(string.Empty).ConfigurePrimaryHttpMessageHandler(() => new RecaptchaVerifyHandler(builder.Configuration));
+builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie();
+builder.Services.AddControllersWithViews();
+builder.Services.AddRazorPages();
+
+var app = builder.Build();
+app.MapControllerRoute("default", "{controller}/{action}");
+app.MapRazorPages();
+app.Run();
