@@ -14,6 +14,45 @@ public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
     }
 
     [Fact]
+    public async Task RegisteredReaderLogsInAndHomePageNamesThem()
+    {
+        var client = CreateClient();
+        var userName = NewUserName();
+        await RegisterAsync(client, userName);
+        var response = await LoginAsync(client, userName, Password);
+        Assert.Equal("/", response.Headers.Location.OriginalString);
+        Assert.Contains($"Xin chào, {userName}!", await ReadAsync(client, "/"));
+    }
+
+    [Fact]
+    public async Task RememberMeFillsLoginFormFromItsCookies()
+    {
+        var client = CreateClient();
+        var userName = NewUserName();
+        await RegisterAsync(client, userName);
+        var response = await LoginAsync(client, userName, Password, "RememberMe=true");
+        Assert.Equal(2, response.Headers.GetValues("Set-Cookie").Count(x => x.StartsWith("username=") || x.StartsWith("password=")));
+        var page = await ReadAsync(client, "/login");
+        Assert.Contains($"value=\"{userName}\"", page);
+        Assert.Contains($"value=\"{Password}\"", page);
+        Assert.Contains("checked", page);
+        Assert.Contains("Đăng nhập bằng Google", page);
+    }
+
+    [Theory]
+    [InlineData("sai!matkhau", "token", "Tên tài khoản hoặc mật khẩu không chính xác!")]
+    [InlineData(Password, "", "Xác thực reCAPTCHA không thành công!")]
+    public async Task FailedLoginComesBackToLoginWithItsStatus(string password, string token, string message)
+    {
+        var client = CreateClient();
+        var userName = NewUserName();
+        await RegisterAsync(client, userName);
+        var response = await LoginAsync(client, userName, password, $"gRecaptchaResponse={token}");
+        Assert.Equal("/login", response.Headers.Location.OriginalString);
+        Assert.Contains(message, await ReadAsync(client, "/login"));
+    }
+
+    [Fact]
     public async Task RegisterWithoutRecaptchaTokenGoesBackToLogin()
     {
         var response = await RegisterAsync(CreateClient(), NewUserName(), "gRecaptchaResponse=");
@@ -29,6 +68,13 @@ public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
     {
         var form = fields.Reverse().Select(x => x.Split('=', 2)).DistinctBy(x => x[0]).ToDictionary(x => x[0], x => x[1]);
         return client.PostAsync(url, new FormUrlEncodedContent(form));
+    }
+
+    private static async Task<string> ReadAsync(HttpClient client, string url) => WebUtility.HtmlDecode(await client.GetStringAsync(url));
+
+    private static Task<HttpResponseMessage> LoginAsync(HttpClient client, string userName, string password, params string[] fields)
+    {
+        return PostAsync(client, "/LibraryAuthentication/Login", new[] { $"Username={userName}", $"Password={password}", "returnUrl=login", "gRecaptchaResponse=token" }.Concat(fields).ToArray());
     }
 
     private static Task<HttpResponseMessage> RegisterAsync(HttpClient client, string userName, params string[] fields)

@@ -5,6 +5,7 @@ using GALREVAN.Identity.Authentication;
 using GALREVAN.Identity.Business;
 using GALREVAN.Identity.Common;
 using GALREVAN.PortalMng.Business;
+using GALREVAN.PortalModules.UserAuth;
 using GALREVAN.Stubs;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Weikio.PluginFramework.Abstractions;
@@ -18,6 +19,7 @@ builder.Services.AddSingleton<IUserService>(x => x.GetRequiredService<UserServic
 builder.Services.AddScoped<ISignInManager, SignInManager>();
 builder.Services.AddSingleton<IIdentityEmail, IdentityEmail>();
 builder.Services.AddSingleton<IPluginCatalog, PluginCatalog>();
+builder.Services.AddSingleton<IUiUserAuthenticationProvider, GoogleUserAuthenticationProvider>();
 builder.Services.AddHttpContextAccessor();
 builder.Services.AddHttpClient(string.Empty).ConfigurePrimaryHttpMessageHandler(() => new RecaptchaVerifyHandler(builder.Configuration));
 builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie();
