@@ -53,11 +53,34 @@ public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
     }
 
     [Fact]
-    public async Task RegisterWithoutRecaptchaTokenGoesBackToLogin()
+    public async Task RegisterFormListsReaderGroups()
     {
-        var response = await RegisterAsync(CreateClient(), NewUserName(), "gRecaptchaResponse=");
-        Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
-        Assert.Equal("/login", response.Headers.Location.OriginalString);
+        var page = await ReadAsync(CreateClient(), "/register");
+        Assert.Contains("|SV|Sinh viên\" selected=\"selected\">Sinh viên", page);
+        Assert.Contains(">Giảng viên<", page);
+    }
+
+    [Fact]
+    public async Task RegisteringLandsOnNotificationPage()
+    {
+        var client = CreateClient();
+        var response = await RegisterAsync(client, NewUserName());
+        Assert.StartsWith("/notification?", response.Headers.Location.OriginalString);
+        Assert.Contains("Đăng ký thành công!", await ReadAsync(client, response.Headers.Location.OriginalString));
+    }
+
+    [Theory]
+    [InlineData("PhoneNumber=0900000001", "Số điện thoại đã được sử dụng.")]
+    [InlineData("Email=dung@thuvien.vn", "Email đã được sử dụng.")]
+    [InlineData("PhoneNumber=", "Số điện thoại không được để trống!")]
+    [InlineData("GroupSelected=sai", "Có lỗi xảy ra: ")]
+    [InlineData("gRecaptchaResponse=", "Xác thực reCAPTCHA không thành công!")]
+    public async Task FailedRegistrationComesBackWithItsMessage(string field, string message)
+    {
+        var client = CreateClient();
+        await RegisterAsync(client, NewUserName(), "PhoneNumber=0900000001", "Email=dung@thuvien.vn");
+        var response = await RegisterAsync(client, NewUserName(), field);
+        Assert.Contains(message, await ReadAsync(client, response.Headers.Location.OriginalString));
     }
 
     private HttpClient CreateClient() => _factory.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });

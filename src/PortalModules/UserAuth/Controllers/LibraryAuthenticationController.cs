@@ -244,7 +244,7 @@ public class LibraryAuthenticationController : BaseMvcController
         catch (Exception ex)
         {
             _logger.LogError(ex, "");
-            var errorpath = $"/{portalSetting.RegisterUrl}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode("Có lỗi xảy ra: " + ex.Message)}";
+            var errorpath = $"{portalSetting.RegisterUrl}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode("Có lỗi xảy ra: " + ex.Message)}";
             return LocalRedirect(errorpath);
         }
     }
