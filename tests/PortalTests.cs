@@ -6,6 +6,7 @@ namespace LibraryPortal.Tests;
 public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
 {
     private const string Password = "matkhau!1";
+    private const string NewPassword = "matkhau!2";
     private readonly WebApplicationFactory<Program> _factory;
 
     public PortalTests(WebApplicationFactory<Program> factory)
@@ -81,6 +82,46 @@ public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
         await RegisterAsync(client, NewUserName(), "PhoneNumber=0900000001", "Email=dung@thuvien.vn");
         var response = await RegisterAsync(client, NewUserName(), field);
         Assert.Contains(message, await ReadAsync(client, response.Headers.Location.OriginalString));
+    }
+
+    [Fact]
+    public async Task ChangePasswordPageSendsVisitorsToLogin()
+    {
+        var response = await CreateClient().GetAsync("/change-password");
+        Assert.Equal("/login", response.Headers.Location.AbsolutePath);
+    }
+
+    [Fact]
+    public async Task SignedInReaderChangesPassword()
+    {
+        var (client, userName) = await SignedInClientAsync();
+        Assert.Contains("Mật khẩu mới", await ReadAsync(client, "/change-password"));
+        var response = await ChangePasswordAsync(client, Password);
+        Assert.Contains("Đổi mật khẩu thành công!", await ReadAsync(client, response.Headers.Location.OriginalString));
+        Assert.Equal("/login", (await LoginAsync(client, userName, Password)).Headers.Location.OriginalString);
+        Assert.Equal("/", (await LoginAsync(client, userName, NewPassword)).Headers.Location.OriginalString);
+    }
+
+    [Fact]
+    public async Task WrongCurrentPasswordComesBackWithItsMessage()
+    {
+        var (client, _) = await SignedInClientAsync();
+        var response = await ChangePasswordAsync(client, "sai!matkhau");
+        Assert.Contains("Mật khẩu hiện tại không chính xác!", await ReadAsync(client, response.Headers.Location.OriginalString));
+    }
+
+    private async Task<(HttpClient, string)> SignedInClientAsync()
+    {
+        var client = CreateClient();
+        var userName = NewUserName();
+        await RegisterAsync(client, userName);
+        await LoginAsync(client, userName, Password);
+        return (client, userName);
+    }
+
+    private static Task<HttpResponseMessage> ChangePasswordAsync(HttpClient client, string password)
+    {
+        return PostAsync(client, "/LibraryAuthentication/ChangePassword", $"Password={password}", $"NewPassword={NewPassword}", $"PasswordConfirm={NewPassword}");
     }
 
     private HttpClient CreateClient() => _factory.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });

@@ -22,7 +22,7 @@ builder.Services.AddSingleton<IPluginCatalog, PluginCatalog>();
 builder.Services.AddSingleton<IUiUserAuthenticationProvider, GoogleUserAuthenticationProvider>();
 builder.Services.AddHttpContextAccessor();
 builder.Services.AddHttpClient(string.Empty).ConfigurePrimaryHttpMessageHandler(() => new RecaptchaVerifyHandler(builder.Configuration));
-builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie();
+builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie(x => x.LoginPath = "/login");
 builder.Services.AddControllersWithViews();
 builder.Services.AddRazorPages();
 

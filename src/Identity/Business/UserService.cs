@@ -7,6 +7,7 @@ namespace GALREVAN.Identity.Business;
 public interface IUserService
 {
     Task<UserCreateModel> CreateAsync(Guid appId, UserCreateModel model, RequestUser requestUser);
+    Task<bool> ChangePasswordAsync(Guid appId, string userName, string password, string newPassword);
 }
 
 public class UserService : IUserService
@@ -38,6 +39,17 @@ public class UserService : IUserService
             _users.Add((appId, model));
             return Task.FromResult(model);
         }
+    }
+
+    public Task<bool> ChangePasswordAsync(Guid appId, string userName, string password, string newPassword)
+    {
+        var user = FindActiveUser(appId, userName, password);
+        if (user != null)
+        {
+            user.Password = _passwordHasher.HashPassword(user, newPassword);
+        }
+
+        return Task.FromResult(user != null);
     }
 
     public UserCreateModel FindActiveUser(Guid appId, string userName, string password)

@@ -6,4 +6,5 @@ public class WebPortalSetting
     public string LoginPageUrl { get; set; }
     public string RegisterUrl { get; set; }
     public string NotificationPageUrl { get; set; }
+    public string ChangePasswordUrl { get; set; }
 }

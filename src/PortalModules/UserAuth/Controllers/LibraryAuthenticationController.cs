@@ -249,6 +249,47 @@ public class LibraryAuthenticationController : BaseMvcController
         }
     }
 
+    [HttpPost]
+    public async Task<IActionResult> ChangePassword(UserChangePasswordViewModel viewModel, string returnUrl)
+    {
+        // Get App Id
+        var appId = GetApplicationId();
+        var portalSetting = (WebPortalSetting)await _portalSettingService.GetPortalSetting(appId);
+
+        // Validate data
+        var error = "";
+        if (string.IsNullOrEmpty(viewModel.Password))
+        {
+            error = "Mật khẩu hiện tại không được để trống!";
+        }
+        if (string.IsNullOrEmpty(viewModel.NewPassword))
+        {
+            error = "Mật khẩu mới không được để trống!";
+        }
+        if (viewModel.NewPassword != viewModel.PasswordConfirm)
+        {
+            error = "Mật khẩu xác nhận không trùng khớp!";
+        }
+
+        if (string.IsNullOrEmpty(error))
+        {
+            if (await _userService.ChangePasswordAsync(appId, User.Identity?.Name, viewModel.Password, viewModel.NewPassword))
+            {
+                var notificationViewModel = new UiNotificationViewModel
+                {
+                    Title = "Đổi mật khẩu thành công!",
+                    PrimaryLinkUrl = portalSetting.HomePageUrl,
+                    PrimaryLinkText = "Tiếp tục"
+                };
+                return LocalRedirect(NotificationHelpers.BuildNotificationUrl(portalSetting.NotificationPageUrl, notificationViewModel));
+            }
+
+            error = "Mật khẩu hiện tại không chính xác!";
+        }
+
+        return LocalRedirect($"{portalSetting.ChangePasswordUrl}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode(error)}");
+    }
+
     private async Task<bool> VerifyRecaptchaAsyncV2(string recaptchaResponse)
     {
         if (string.IsNullOrEmpty(recaptchaResponse))

@@ -40,6 +40,9 @@ public class UserRegisterViewModel : ModuleViewModel
 
 public class UserChangePasswordViewModel : ModuleViewModel
 {
+    public string Password { get; set; }
+    public string NewPassword { get; set; }
+    public string PasswordConfirm { get; set; }
     public string ErrorMessage { get; set; }
     public string ReturnUrl { get; set; }
 }
