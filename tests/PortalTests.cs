@@ -32,23 +32,26 @@ public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
         var userName = NewUserName();
         await RegisterAsync(client, userName);
         var response = await LoginAsync(client, userName, Password, "RememberMe=true");
-        Assert.Equal(2, response.Headers.GetValues("Set-Cookie").Count(x => x.StartsWith("username=") || x.StartsWith("password=")));
+        Assert.DoesNotContain(response.Headers.GetValues("Set-Cookie"), x => x.Contains(Base64(Password)));
         var page = await ReadAsync(client, "/login");
         Assert.Contains($"value=\"{userName}\"", page);
-        Assert.Contains($"value=\"{Password}\"", page);
         Assert.Contains("checked", page);
         Assert.Contains("Đăng nhập bằng Google", page);
+        var request = new HttpRequestMessage(HttpMethod.Get, "/login");
+        request.Headers.Add("Cookie", $"username={Base64(userName)}; password={Base64(Password)}");
+        Assert.DoesNotContain(Password, await (await CreateClient().SendAsync(request)).Content.ReadAsStringAsync());
     }
 
     [Theory]
-    [InlineData("sai!matkhau", "token", "Tên tài khoản hoặc mật khẩu không chính xác!")]
-    [InlineData(Password, "", "Xác thực reCAPTCHA không thành công!")]
-    public async Task FailedLoginComesBackToLoginWithItsStatus(string password, string token, string message)
+    [InlineData("sai!matkhau", "returnUrl=login", "Tên tài khoản hoặc mật khẩu không chính xác!")]
+    [InlineData("sai!matkhau", "returnUrl=/login", "Tên tài khoản hoặc mật khẩu không chính xác!")]
+    [InlineData(Password, "gRecaptchaResponse=", "Xác thực reCAPTCHA không thành công!")]
+    public async Task FailedLoginComesBackToLoginWithItsStatus(string password, string field, string message)
     {
         var client = CreateClient();
         var userName = NewUserName();
         await RegisterAsync(client, userName);
-        var response = await LoginAsync(client, userName, password, $"gRecaptchaResponse={token}");
+        var response = await LoginAsync(client, userName, password, field);
         Assert.Equal("/login", response.Headers.Location.OriginalString);
         Assert.Contains(message, await ReadAsync(client, "/login"));
     }
@@ -133,6 +136,8 @@ public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
         var form = fields.Reverse().Select(x => x.Split('=', 2)).DistinctBy(x => x[0]).ToDictionary(x => x[0], x => x[1]);
         return client.PostAsync(url, new FormUrlEncodedContent(form));
     }
+
+    private static string Base64(string value) => Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(value));
 
     private static async Task<string> ReadAsync(HttpClient client, string url) => WebUtility.HtmlDecode(await client.GetStringAsync(url));
 

@@ -37,19 +37,9 @@ public class ExtendUserAuthViewComponent : UserLoginViewComponent
         //Extend
         var dataViewModel = AutoMapperUtils.AutoMap<ModuleViewModel, UserLoginViewModel>(viewModel);
         var username = HttpContext.Request.Cookies["username"];
-        var password = HttpContext.Request.Cookies["password"];
         if (!string.IsNullOrEmpty(username))
         {
             dataViewModel.Username = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(username));
-        }
-
-        if (!string.IsNullOrEmpty(password))
-        {
-            dataViewModel.Password = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(password));
-        }
-
-        if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password))
-        {
             dataViewModel.RememberMe = true;
         }
 

@@ -89,7 +89,7 @@ public class LibraryAuthenticationController : BaseMvcController
             if (!await VerifyRecaptchaAsyncV2(gRecaptchaResponse))
             {
                 TempData["statusLogin"] = "recaptcha_failed";
-                return Redirect($"~/{returnUrl}");
+                return Redirect($"~/{returnUrl?.TrimStart('/', '\\')}");
             }
             if (string.IsNullOrEmpty(error))
             {
@@ -100,7 +100,7 @@ public class LibraryAuthenticationController : BaseMvcController
                     //Ghi nhớ đăng nhập
                     if (viewModel.RememberMe)
                     {
-                        //Save username & password, expires 1 year
+                        //Save username, expires 1 year; the password is not kept
                         HttpContext.Response.Cookies.Append("username", Convert.ToBase64String(Encoding.UTF8.GetBytes(viewModel.Username)), new CookieOptions
                         {
                             Expires = DateTime.Now.AddYears(1),
@@ -108,13 +108,7 @@ public class LibraryAuthenticationController : BaseMvcController
                             Secure = HttpContext.Request.IsHttps,
                             SameSite = SameSiteMode.Lax
                         });
-                        HttpContext.Response.Cookies.Append("password", Convert.ToBase64String(Encoding.UTF8.GetBytes(viewModel.Password)), new CookieOptions
-                        {
-                            Expires = DateTime.Now.AddYears(1),
-                            HttpOnly = true,
-                            Secure = HttpContext.Request.IsHttps,
-                            SameSite = SameSiteMode.Lax
-                        });
+                        HttpContext.Response.Cookies.Delete("password");
                     }
 
                     //Login success
@@ -128,14 +122,18 @@ public class LibraryAuthenticationController : BaseMvcController
                     TempData["statusLogin"] = "incorrect";
                 }
             }
+            else
+            {
+                returnUrl += $"?error={HttpUtility.UrlEncode(error)}";
+            }
 
-            return Redirect($"~/{returnUrl}");
+            return Redirect($"~/{returnUrl?.TrimStart('/', '\\')}");
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, "");
             TempData["statusLogin"] = "error";
-            return Redirect($"~/{returnUrl}");
+            return Redirect($"~/{returnUrl?.TrimStart('/', '\\')}");
         }
     }
 
@@ -198,7 +196,7 @@ public class LibraryAuthenticationController : BaseMvcController
                 if (!await VerifyRecaptchaAsyncV2(gRecaptchaResponse))
                 {
                     TempData["statusLogin"] = "recaptcha_failed";
-                    return Redirect($"~/{returnUrl}");
+                    return Redirect($"~/{returnUrl?.TrimStart('/', '\\')}");
                 }
                 var userCreateModel = AutoMapperUtils.AutoMap<LibraryUserRegisterViewModel, UserCreateModel>(viewModel);
                 userCreateModel.IsActive = true;
@@ -234,17 +232,22 @@ public class LibraryAuthenticationController : BaseMvcController
                     {
                         error = "Email đã được sử dụng.";
                     }
+
+                    if (string.IsNullOrEmpty(error))
+                    {
+                        throw;
+                    }
                 }
             }
 
             var path =
-                $"{portalSetting.RegisterUrl}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode(error)}";
+                $"{portalSetting.RegisterUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode(error)}";
             return LocalRedirect(path);
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, "");
-            var errorpath = $"{portalSetting.RegisterUrl}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode("Có lỗi xảy ra: " + ex.Message)}";
+            var errorpath = $"{portalSetting.RegisterUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode("Có lỗi xảy ra: " + ex.Message)}";
             return LocalRedirect(errorpath);
         }
     }
@@ -287,7 +290,7 @@ public class LibraryAuthenticationController : BaseMvcController
             error = "Mật khẩu hiện tại không chính xác!";
         }
 
-        return LocalRedirect($"{portalSetting.ChangePasswordUrl}?returnUrl={returnUrl}&error={HttpUtility.UrlEncode(error)}");
+        return LocalRedirect($"{portalSetting.ChangePasswordUrl}?returnUrl={HttpUtility.UrlEncode(returnUrl)}&error={HttpUtility.UrlEncode(error)}");
     }
 
     private async Task<bool> VerifyRecaptchaAsyncV2(string recaptchaResponse)
