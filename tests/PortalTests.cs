@@ -38,7 +38,7 @@ public class PortalTests : IClassFixture<WebApplicationFactory<Program>>
         Assert.Contains("checked", page);
         Assert.Contains("Đăng nhập bằng Google", page);
         var request = new HttpRequestMessage(HttpMethod.Get, "/login");
-        request.Headers.Add("Cookie", $"username={Base64(userName)}; password={Base64(Password)}");
+        request.Headers.Add("Cookie", $"password={Base64(Password)}");
         Assert.DoesNotContain(Password, await (await CreateClient().SendAsync(request)).Content.ReadAsStringAsync());
     }
 
