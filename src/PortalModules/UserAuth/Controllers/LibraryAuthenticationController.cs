@@ -112,10 +112,8 @@ public class LibraryAuthenticationController : BaseMvcController
                     }
 
                     //Login success
-                    var nextPageUrl = $"~/";
-
                     TempData["statusLogin"] = "success";
-                    return Redirect(nextPageUrl);
+                    return Redirect("~/");
                 }
                 else
                 {
