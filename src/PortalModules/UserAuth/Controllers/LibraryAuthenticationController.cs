@@ -57,6 +57,7 @@ public class LibraryAuthenticationController : BaseMvcController
     {
         // Get App Id
         var appId = GetApplicationId();
+        returnUrl = returnUrl?.TrimStart('/', '\\');
 
         try
         {
@@ -89,7 +90,7 @@ public class LibraryAuthenticationController : BaseMvcController
             if (!await VerifyRecaptchaAsyncV2(gRecaptchaResponse))
             {
                 TempData["statusLogin"] = "recaptcha_failed";
-                return Redirect($"~/{returnUrl?.TrimStart('/', '\\')}");
+                return Redirect($"~/{returnUrl}");
             }
             if (string.IsNullOrEmpty(error))
             {
@@ -125,13 +126,13 @@ public class LibraryAuthenticationController : BaseMvcController
                 returnUrl += $"?error={HttpUtility.UrlEncode(error)}";
             }
 
-            return Redirect($"~/{returnUrl?.TrimStart('/', '\\')}");
+            return Redirect($"~/{returnUrl}");
         }
         catch (Exception ex)
         {
             _logger.LogError(ex, "");
             TempData["statusLogin"] = "error";
-            return Redirect($"~/{returnUrl?.TrimStart('/', '\\')}");
+            return Redirect($"~/{returnUrl}");
         }
     }
 
